@@ -1,0 +1,66 @@
+using UnityEngine;
+
+/// <summary>
+/// Spawns pieces and keeps the index of the next one so the HUD can preview it.
+/// </summary>
+public class GenerarTetratominos : MonoBehaviour
+{
+    public GameObject[] tetratominos;
+    private int Random2;
+    private static GenerarTetratominos instance;
+    public static GenerarTetratominos Instance
+    {
+        get 
+        {
+            return instance; 
+        }
+    }
+    private void Awake()
+    {
+        if (instance == null)
+        {
+            instance = this;
+        }
+        else if (instance != null)
+        {
+            Destroy(gameObject);
+        }
+    }
+    private void Start()
+    {
+        NuevoTetratomino1();
+    }
+
+    /// <summary>
+    /// The first spawn is random and also picks the index that comes after it.
+    /// </summary>
+    void NuevoTetratomino1(){
+        int Random1 = Random.Range(0,tetratominos.Length);
+        Instantiate(tetratominos[Random1], transform.position, Quaternion.identity);
+        Random2 = Random.Range (0, tetratominos.Length);
+    }
+    /// <summary>
+    /// Spawns the piece that was previewed, then picks the next one.
+    /// </summary>
+    public void NuevoTetratomino(){
+        int Random1 = Random2;
+        Instantiate(tetratominos[Random1], transform.position, Quaternion.identity);
+        Random2 = Random.Range (0, tetratominos.Length);
+    }
+
+    /// <summary>
+    /// The letter order must match the tetratominos array order and UI's spawn points.
+    /// </summary>
+    public string CalcularPieza(){
+            switch(Random2){
+                case 0:  return "T";
+                case 1:  return "I";
+                case 2:  return "O";
+                case 3:  return "J";
+                case 4:  return "L";
+                case 5:  return "S";
+                case 6:  return "Z"; 
+                default: return null;     
+            }
+    }
+}
