@@ -28,6 +28,8 @@ public class GenerarTetratominos : MonoBehaviour
     }
     private void Start()
     {
+        // A new run spawns again after the game over that stopped spawning.
+        LogicaTetrominos.generarTetratominos = true;
         NuevoTetratomino1();
     }
 
