@@ -98,7 +98,6 @@ public static class Juego
 
     static void Transicion()
     {
-        Acciones.Clear();
         Transición transicion = Nuevo<Transición>("Transición");
         transicion.Set("AniTransicion", transicion.gameObject.AddComponent<Animator>());
     }
@@ -114,6 +113,7 @@ public static class Juego
     /// <summary>Scene 0: the menu with its options.</summary>
     static void Menu()
     {
+        Acciones.Clear();
         Transicion();
         Nuevo<Fps>("Fps").Set("Size", 100).Set("color", Blanco);
         pantallaCompletaT = Nuevo<Toggle>("PantallaCompletaT");
@@ -148,6 +148,7 @@ public static class Juego
     /// <summary>Scene 1: the game, with the spawner at the top centre of the board and the preview beside it.</summary>
     static void Partida(GameObject[] piezas)
     {
+        Acciones.Clear();
         Transicion();
         Nuevo<RevisarOpciones>("RevisarOpciones");
         GenerarTetratominos generador = Nuevo<GenerarTetratominos>("GenerarTetratominos");
