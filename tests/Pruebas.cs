@@ -63,6 +63,11 @@ public class Pruebas : System.IDisposable
         return SceneManager.GetActiveScene().GetRootGameObjects().Select(raiz => raiz.GetComponent<LogicaTetrominos>()).FirstOrDefault(l => l != null && l.enabled);
     }
 
+    static string Fila(int y)
+    {
+        return string.Concat(Enumerable.Range(0, LogicaTetrominos.ancho).Select(x => Juego.Celda(x, y)));
+    }
+
     static string Bloques(LogicaTetrominos pieza)
     {
         return string.Join(" ", pieza.transform.Cast<Transform>().Select(b => Mathf.RoundToInt(b.position.x) + "," + Mathf.RoundToInt(b.position.y)));
@@ -157,7 +162,7 @@ public class Pruebas : System.IDisposable
         Soltar("O", 8);
         Assert.Equal(115, UI.Instance.Score);
         Assert.Equal(1, UI.Instance.Lineas);
-        Assert.Equal("........##", string.Concat(Enumerable.Range(0, 10).Select(x => Juego.Celda(x, 0))));
+        Assert.Equal("........##", Fila(0));
         Assert.Equal('.', Juego.Celda(8, 1));
     }
 
@@ -173,8 +178,8 @@ public class Pruebas : System.IDisposable
         Soltar("O", 8);
         Assert.Equal(229, UI.Instance.Score);
         Assert.Equal(2, UI.Instance.Lineas);
-        Assert.Equal(".#........", string.Concat(Enumerable.Range(0, 10).Select(x => Juego.Celda(x, 0))));
-        Assert.Equal("###.......", string.Concat(Enumerable.Range(0, 10).Select(x => Juego.Celda(x, 1))));
+        Assert.Equal(".#........", Fila(0));
+        Assert.Equal("###.......", Fila(1));
         Assert.Equal('.', Juego.Celda(1, 2));
     }
 

@@ -70,7 +70,7 @@ namespace UnityEngine
                 }
             }
             GUI.labels.Clear();
-            foreach (MonoBehaviour behaviour in Behaviours().Where(Live))
+            foreach (MonoBehaviour behaviour in behaviours.Where(Live))
                 Call(behaviour, "OnGUI");
             SceneManager.LoadRequested();
             lastFrameSeconds = (float)clock.Elapsed.TotalSeconds;
