@@ -40,7 +40,6 @@ namespace UnityEngine
             GameObject copy = original.Copy(null);
             copy.transform.position = position;
             copy.transform.rotation = rotation;
-            SceneManager.roots.Add(copy);
             copy.Wake();
             return copy;
         }
@@ -97,7 +96,7 @@ namespace UnityEngine
 
         internal GameObject Copy(Transform parent)
         {
-            GameObject copy = new GameObject(parent is null ? name + "(Clone)" : name, false);
+            GameObject copy = new GameObject(parent is null ? name + "(Clone)" : name, parent is null);
             copy.transform.localPosition = transform.localPosition;
             copy.transform.localRotation = transform.localRotation;
             copy.transform.padre = parent;
