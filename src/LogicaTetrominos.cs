@@ -110,8 +110,8 @@ public class LogicaTetrominos : MonoBehaviour
 
             grid[Posx, Posy] = hijo;
 
-            // A block resting in row 17 or higher resets the run and reloads the scene.
-            if (Posy >= 17){
+            // The first block resting in row 17 or higher resets the run and reloads the scene once.
+            if (Posy >= 17 && generarTetratominos){
                     UI.Instance.Score = 0;
                     tiempoCaida = 0.8f;
                     UI.Instance.NivelDificultad = 0;

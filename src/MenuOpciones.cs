@@ -138,7 +138,7 @@ public class MenuOpciones : MonoBehaviour
         }
 
         resolucionD.AddOptions(opciones);
-        resolucionD.value = resolucionTemporal;
+        resolucionD.SetValueWithoutNotify(resolucionTemporal);
         resolucionD.RefreshShownValue();
         // The saved index overrides the current-resolution match just above, and setting value
         // triggers the dropdown's change handler.

@@ -57,6 +57,7 @@ public class MenuPausa : MonoBehaviour
 
     public void Reanudar()
     {
+         StopAllCoroutines();
          StartCoroutine(ReanudarC());
     }
 
@@ -103,6 +104,7 @@ public class MenuPausa : MonoBehaviour
     /// timeScale goes back to 1 before leaving, otherwise the next scene would start frozen.
     /// </summary>
     public void Restart(){
+        StopAllCoroutines();
         juegoPausado = true;
         Time.timeScale = 1f;
         Transición.Instance.LoadScene(SceneManager.GetActiveScene().buildIndex);
@@ -110,6 +112,7 @@ public class MenuPausa : MonoBehaviour
     }
 
     public void Salir(){
+        StopAllCoroutines();
         juegoPausado = true;
         Time.timeScale = 1f;
         Transición.Instance.TransisionSalir();

@@ -246,9 +246,13 @@ public class Pruebas : System.IDisposable
         Assert.True(animator.GetBool("Exit"));
         Assert.False(MenuPausa.Instance.juegoPausado);
         Assert.DoesNotContain("PAUSA", Juego.Pantalla());
+        // Leaving the menu before the pause wait ends cancels the freeze still waiting.
+        Lineas("Escape", "5", "Escape", "60");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(MenuPausa.Instance.juegoPausado);
 
         MenuPausa pausa = MenuPausa.Instance;
-        Lineas("Restart", "70");
+        Lineas("Escape", "5", "Restart", "70");
         Assert.NotSame(pausa, MenuPausa.Instance);
         Lineas("Escape", "30", "Salir", "70");
         Assert.True(Application.hasQuit);

@@ -79,6 +79,12 @@ namespace TMPro
             }
         }
 
+        public void SetValueWithoutNotify(int input)
+        {
+            current = Math.Clamp(input, 0, Math.Max(0, options.Count - 1));
+            RefreshShownValue();
+        }
+
         public void ClearOptions() => options.Clear();
         public void AddOptions(List<string> options) => this.options.AddRange(options);
         public void RefreshShownValue() => captionText = options.Count > 0 ? options[current] : "";

@@ -134,6 +134,7 @@ namespace UnityEngine
         internal bool started;
 
         public void StartCoroutine(IEnumerator routine) => PlayerLoop.StartCoroutine(this, routine);
+        public void StopAllCoroutines() => PlayerLoop.StopCoroutines(this);
     }
 
     public class Transform : Component, IEnumerable

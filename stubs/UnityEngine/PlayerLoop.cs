@@ -63,11 +63,8 @@ namespace UnityEngine
             {
                 if (coroutine.owner == null)
                     coroutines.Remove(coroutine);
-                else if (frame >= coroutine.frame && Time.time >= coroutine.until)
-                {
-                    coroutines.Remove(coroutine);
+                else if (frame >= coroutine.frame && Time.time >= coroutine.until && coroutines.Remove(coroutine))
                     Resume(coroutine);
-                }
             }
             GUI.labels.Clear();
             foreach (MonoBehaviour behaviour in behaviours.Where(Live))
@@ -87,6 +84,8 @@ namespace UnityEngine
 
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine) =>
             Resume(new Coroutine { owner = owner, routine = routine });
+
+        internal static void StopCoroutines(MonoBehaviour owner) => coroutines.RemoveAll(coroutine => coroutine.owner == owner);
 
         static void Resume(Coroutine coroutine)
         {
