@@ -74,16 +74,18 @@ namespace TMPro
             get => current;
             set
             {
-                onValueChanged.Change(ref current, Math.Clamp(value, 0, Math.Max(0, options.Count - 1)));
+                onValueChanged.Change(ref current, WithinOptions(value));
                 RefreshShownValue();
             }
         }
 
         public void SetValueWithoutNotify(int input)
         {
-            current = Math.Clamp(input, 0, Math.Max(0, options.Count - 1));
+            current = WithinOptions(input);
             RefreshShownValue();
         }
+
+        int WithinOptions(int index) => Math.Clamp(index, 0, Math.Max(0, options.Count - 1));
 
         public void ClearOptions() => options.Clear();
         public void AddOptions(List<string> options) => this.options.AddRange(options);
