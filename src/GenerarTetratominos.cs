@@ -6,7 +6,7 @@ using UnityEngine;
 public class GenerarTetratominos : MonoBehaviour
 {
     public GameObject[] tetratominos;
-    private int Random2;
+    private int siguiente;
     private static GenerarTetratominos instance;
     public static GenerarTetratominos Instance
     {
@@ -30,31 +30,29 @@ public class GenerarTetratominos : MonoBehaviour
     {
         // A new run spawns again after the game over that stopped spawning.
         LogicaTetrominos.generarTetratominos = true;
-        NuevoTetratomino1();
+        PrimerTetratomino();
     }
 
     /// <summary>
     /// The first spawn is random and also picks the index that comes after it.
     /// </summary>
-    void NuevoTetratomino1(){
-        int Random1 = Random.Range(0,tetratominos.Length);
-        Instantiate(tetratominos[Random1], transform.position, Quaternion.identity);
-        Random2 = Random.Range (0, tetratominos.Length);
+    void PrimerTetratomino(){
+        Instantiate(tetratominos[Random.Range(0,tetratominos.Length)], transform.position, Quaternion.identity);
+        siguiente = Random.Range (0, tetratominos.Length);
     }
     /// <summary>
     /// Spawns the piece that was previewed, then picks the next one.
     /// </summary>
     public void NuevoTetratomino(){
-        int Random1 = Random2;
-        Instantiate(tetratominos[Random1], transform.position, Quaternion.identity);
-        Random2 = Random.Range (0, tetratominos.Length);
+        Instantiate(tetratominos[siguiente], transform.position, Quaternion.identity);
+        siguiente = Random.Range (0, tetratominos.Length);
     }
 
     /// <summary>
     /// The letter order must match the tetratominos array order and UI's spawn points.
     /// </summary>
     public string CalcularPieza(){
-            switch(Random2){
+            switch(siguiente){
                 case 0:  return "T";
                 case 1:  return "I";
                 case 2:  return "O";
