@@ -21,13 +21,13 @@ public class Fps : MonoBehaviour
     /// <summary>
     /// Counts live copies; a second one created by reloading the scene removes itself.
     /// </summary>
-    private static int Singelton;
+    private static int copias;
     void Awake()
     {
      DontDestroyOnLoad(this.gameObject);
-     Singelton++;
-     if (Singelton == 2){
-         Singelton--;
+     copias++;
+     if (copias == 2){
+         copias--;
          Destroy(gameObject);
      }
     }

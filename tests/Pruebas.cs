@@ -26,7 +26,7 @@ public class Pruebas : System.IDisposable
     /// <summary>A new run of the program; Fps counts its copies in a static, which a new process starts at 0.</summary>
     void Iniciar()
     {
-        typeof(Fps).GetField("Singelton", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+        typeof(Fps).GetField("copias", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
         Juego.Iniciar(preferencias);
     }
 
