@@ -230,42 +230,42 @@ public class LogicaTetrominos : MonoBehaviour
     /// Maps total lines to a level from 0 to 12; for example 10 lines gives level 2.
     /// </summary>
     void AumentarNivelDificultad(){
-        int Level = UI.Instance.Lineas;
+        int lineas = UI.Instance.Lineas;
         
-        if (Level < 3){
+        if (lineas < 3){
             return;
         }
-        else if (Level < 7){
+        else if (lineas < 7){
             UI.Instance.NivelDificultad = 1;
         }
-        else if (Level < 12){
+        else if (lineas < 12){
             UI.Instance.NivelDificultad = 2;
         }
-        else if (Level < 18){
+        else if (lineas < 18){
             UI.Instance.NivelDificultad = 3;
         }
-        else if (Level < 25){
+        else if (lineas < 25){
             UI.Instance.NivelDificultad = 4;
         }
-        else if (Level < 33){
+        else if (lineas < 33){
             UI.Instance.NivelDificultad = 5;
         }
-        else if (Level < 42){
+        else if (lineas < 42){
             UI.Instance.NivelDificultad = 6;
         }
-        else if (Level < 52){
+        else if (lineas < 52){
             UI.Instance.NivelDificultad = 7;
         }
-        else if (Level < 63){
+        else if (lineas < 63){
             UI.Instance.NivelDificultad = 8;
         }
-        else if (Level < 75){
+        else if (lineas < 75){
             UI.Instance.NivelDificultad = 9;
         }
-        else if (Level < 88){
+        else if (lineas < 88){
             UI.Instance.NivelDificultad = 10;
         }
-        else if (Level < 102){
+        else if (lineas < 102){
             UI.Instance.NivelDificultad = 11;
         }
         else{
