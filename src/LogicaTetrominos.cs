@@ -116,8 +116,7 @@ public class LogicaTetrominos : MonoBehaviour
                     tiempoCaida = 0.8f;
                     UI.Instance.NivelDificultad = 0;
                     generarTetratominos = false;
-                    UnityEngine.SceneManagement.Scene Escena = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
-                    Transición.Instance.LoadScene(Escena.buildIndex);
+                    Transición.Instance.LoadScene(UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
             }
         }
         // Points per piece type are added after every block is stored.
