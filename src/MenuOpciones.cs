@@ -242,12 +242,10 @@ public class MenuOpciones : MonoBehaviour
     /// Keeps the colour's RGB and replaces only its alpha with AlphaDisabled.
     /// </summary>
     private Color DisabledColor(Color TextColor){
-            Color Temporalcolor = new Color(TextColor.r,TextColor.g,TextColor.b, AlphaDisabled);
-            return Temporalcolor;
+            return new Color(TextColor.r,TextColor.g,TextColor.b, AlphaDisabled);
      }
     private Color EnabledColor(Color TextColor){
-            Color Temporalcolor = new Color(TextColor.r,TextColor.g,TextColor.b, 1f);
-            return Temporalcolor;
+            return new Color(TextColor.r,TextColor.g,TextColor.b, 1f);
      }
     #endregion
 }
