@@ -206,8 +206,8 @@ public class MenuOpciones : MonoBehaviour
     /// While vertical sync is on, the frame-rate slider is locked and drawn at AlphaDisabled
     /// opacity.
     /// </summary>
-    public void VSync(bool Result){
-        if(Result){
+    public void VSync(bool active){
+        if(active){
             PlayerPrefs.SetInt("VSync", 1);
             QualitySettings.vSyncCount = 1;
 
@@ -222,7 +222,7 @@ public class MenuOpciones : MonoBehaviour
             FrameRateS.interactable = false;
         }
 
-        if(!Result){
+        if(!active){
             PlayerPrefs.SetInt("VSync", 0);  
             QualitySettings.vSyncCount = 0;
 
