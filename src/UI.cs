@@ -73,11 +73,11 @@ public class UI : MonoBehaviour
 
         // Returns null when the index is out of 0-6, in which case no case matches and the preview
         // is left as is.
-        string Pieza1 = GenerarTetratominos.Instance.CalcularPieza();
+        string letra = GenerarTetratominos.Instance.CalcularPieza();
 
         if (CambiarPieza){
 
-            switch(Pieza1){
+            switch(letra){
 
                 // Each letter loads a Resources prefab with that letter in its name and uses its
                 // own spawn point, so SpawnPiezas needs seven entries in T, I, O, J, L, S, Z
