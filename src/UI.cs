@@ -91,7 +91,7 @@ public class UI : MonoBehaviour
                         {
                             throw;
                         }
-                    Pieza = Instantiate(Resources.Load<GameObject>("Tetromino T 1"), SpawnPiezas[0].position, Quaternion.identity).gameObject;
+                    Pieza = Instantiate(Resources.Load<GameObject>("Tetromino T 1"), SpawnPiezas[0].position, Quaternion.identity);
                     CambiarPieza = false;
                     break;
                 case "I":
@@ -103,7 +103,7 @@ public class UI : MonoBehaviour
                         {
                             throw;
                         }
-                    Pieza = Instantiate(Resources.Load<GameObject>("Tetromino I 1"), SpawnPiezas[1].position, Quaternion.identity).gameObject;
+                    Pieza = Instantiate(Resources.Load<GameObject>("Tetromino I 1"), SpawnPiezas[1].position, Quaternion.identity);
                     CambiarPieza = false;
                     break;
                 case "O":              
@@ -115,7 +115,7 @@ public class UI : MonoBehaviour
                         {
                             throw;
                         }
-                    Pieza = Instantiate(Resources.Load<GameObject>("Tetromino O 1"), SpawnPiezas[2].position, Quaternion.identity).gameObject;
+                    Pieza = Instantiate(Resources.Load<GameObject>("Tetromino O 1"), SpawnPiezas[2].position, Quaternion.identity);
                     CambiarPieza = false;
                     break;
                 case "J":                  
@@ -127,7 +127,7 @@ public class UI : MonoBehaviour
                         {
                             throw;
                         }
-                    Pieza = Instantiate(Resources.Load<GameObject>("Tetromino J 1"), SpawnPiezas[3].position, Quaternion.identity).gameObject;
+                    Pieza = Instantiate(Resources.Load<GameObject>("Tetromino J 1"), SpawnPiezas[3].position, Quaternion.identity);
                     CambiarPieza = false;
                     break;
                 case "L":
@@ -139,7 +139,7 @@ public class UI : MonoBehaviour
                         {
                             throw;
                         }
-                    Pieza = Instantiate(Resources.Load<GameObject>("Tetromino L 1"), SpawnPiezas[4].position, Quaternion.identity).gameObject;
+                    Pieza = Instantiate(Resources.Load<GameObject>("Tetromino L 1"), SpawnPiezas[4].position, Quaternion.identity);
                     CambiarPieza = false;
                     break;
                 case "S":               
@@ -151,7 +151,7 @@ public class UI : MonoBehaviour
                         {
                             throw;
                         }
-                    Pieza = Instantiate(Resources.Load<GameObject>("Tetromino S 1"), SpawnPiezas[5].position, Quaternion.identity).gameObject;
+                    Pieza = Instantiate(Resources.Load<GameObject>("Tetromino S 1"), SpawnPiezas[5].position, Quaternion.identity);
                     CambiarPieza = false;
                     break;
                 case "Z":
@@ -163,7 +163,7 @@ public class UI : MonoBehaviour
                         {
                             throw;
                         }
-                    Pieza = Instantiate(Resources.Load<GameObject>("Tetromino Z 1"), SpawnPiezas[6].position, Quaternion.identity).gameObject;
+                    Pieza = Instantiate(Resources.Load<GameObject>("Tetromino Z 1"), SpawnPiezas[6].position, Quaternion.identity);
                     CambiarPieza = false;
                     break;
             }
