@@ -62,7 +62,6 @@ namespace UnityEngine
                 SceneManager.roots.Add(this);
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf { get; private set; } = true;
         internal bool activeInHierarchy => activeSelf && (transform.padre is null || transform.padre.gameObject.activeInHierarchy);
 
