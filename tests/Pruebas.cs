@@ -8,7 +8,7 @@ using Xunit;
 // The stand-in holds one scene at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The jobs of the game, played through the start as it joins the game's scripts.</summary>
+/// <summary>What the game does, played through the start as it joins the game's scripts.</summary>
 public class Pruebas : System.IDisposable
 {
     readonly string preferencias = Path.GetTempFileName();
